@@ -199,6 +199,8 @@ public class GameManager : MonoBehaviour {
 			PlayerPrefs.SetInt ("MediumLevelsCompleted", PlayerPrefs.GetInt ("MediumLevelsCompleted") + 1);
 		}else if(PlayerPrefs.GetString ("GameMode") == "Hard" && PlayerPrefs.GetInt ("HardLevelsCompleted") <= MainMenuManager.CurrentLevel){
 			PlayerPrefs.SetInt ("HardLevelsCompleted", PlayerPrefs.GetInt ("HardLevelsCompleted") + 1);
+		}else if(PlayerPrefs.GetString ("GameMode") == "" && PlayerPrefs.GetInt ("LevelsCompleted") <= MainMenuManager.CurrentLevel){
+			PlayerPrefs.SetInt ("LevelsCompleted", PlayerPrefs.GetInt ("LevelsCompleted") + 1);
 		}
 		// Panel indices: 0 in-game HUD, 1 pause, 2 complete, 3 game over.
 		for (int i = 0; i < MenuPanels.Length; i++) {

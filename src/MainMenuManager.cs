@@ -34,6 +34,9 @@ public class MainMenuManager : MonoBehaviour {
 		if (!PlayerPrefs.HasKey ("HardLevelsCompleted")) {
 			PlayerPrefs.SetInt ("HardLevelsCompleted", 1);
 		}
+		if (!PlayerPrefs.HasKey ("LevelsCompleted")) {
+			PlayerPrefs.SetInt ("LevelsCompleted", 1);
+		}
 		if (PlayerPrefs.GetInt ("Sound") == 0) {
 			AudioListener.pause = false;
 			SoundsBtn.image.sprite = SoundOn;
