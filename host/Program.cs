@@ -75,16 +75,16 @@ public static class Program {
 			Console.WriteLine ("Commands: click NAME, key NAME, wait SECONDS, touch A B, leave A B.");
 			return;
 		}
-		GameObject first = Shown ().First ();
-		Engine.Frame (FrameLength);
-		if (!first) {
+		if (Engine.Frame (FrameLength)) {
 			// A scene loaded at the end of that frame: show it after its first Update.
 			Engine.Frame (FrameLength);
 		}
 		Print ();
 	}
 
-	static IEnumerable<GameObject> Shown () => UnityEngine.SceneManagement.SceneManager.GetActiveScene ().GetRootGameObjects ().SelectMany (o => Shown (o, 0)).Select (s => s.o);
+	static IEnumerable<GameObject> Shown () => Tree ().Select (s => s.o);
+
+	static IEnumerable<(GameObject o, int depth)> Tree () => UnityEngine.SceneManagement.SceneManager.GetActiveScene ().GetRootGameObjects ().SelectMany (o => Shown (o, 0));
 
 	static IEnumerable<(GameObject o, int depth)> Shown (GameObject o, int depth) {
 		if (!o.activeSelf) {
@@ -100,7 +100,7 @@ public static class Program {
 
 	static void Print () {
 		Console.WriteLine ("== " + UnityEngine.SceneManagement.SceneManager.GetActiveScene ().name + (AudioListener.pause ? " (sound off)" : ""));
-		foreach (var (o, depth) in UnityEngine.SceneManagement.SceneManager.GetActiveScene ().GetRootGameObjects ().SelectMany (o => Shown (o, 0))) {
+		foreach (var (o, depth) in Tree ()) {
 			Text text = o.GetComponent<Text> ();
 			Slider slider = o.GetComponent<Slider> ();
 			Button button = o.GetComponent<Button> ();

@@ -35,6 +35,13 @@ public abstract class Play {
 		Do ("click Play", "click Next", "click " + mode, "click Level" + level, "wait 4");
 	}
 
+	/// <summary>The saved "Sound" setting, the listener and the Sounds button's sprite all say on or off.</summary>
+	protected static void SoundIs (bool off) {
+		Assert.Equal (off ? 1 : 0, PlayerPrefs.GetInt ("Sound"));
+		Assert.Equal (off, AudioListener.pause);
+		Assert.Same (off ? MainMenuManager.Instance.SoundOff : MainMenuManager.Instance.SoundOn, MainMenuManager.Instance.SoundsBtn.image.sprite);
+	}
+
 	/// <summary>Parks on the target until the complete panel shows.</summary>
 	protected static void Win () =>
 		Do ("touch MainPlayer " + GameManager.Instance.Player [MainMenuManager.CurrentLevel % 10].name, "wait 5", "wait 2.5");
@@ -47,8 +54,7 @@ public class MenuTests : Play {
 		Program.Boot ();
 		Assert.Equal (new[] { 0 }, Active (Menu));
 		Assert.All (new[] { "Easy", "Medium", "Hard" }, mode => Assert.Equal (1, PlayerPrefs.GetInt (mode + "LevelsCompleted")));
-		Assert.True (AudioListener.pause);
-		Assert.Same (MainMenuManager.Instance.SoundOff, MainMenuManager.Instance.SoundsBtn.image.sprite);
+		SoundIs (true);
 	}
 
 	[Fact]
@@ -106,13 +112,9 @@ public class MenuTests : Play {
 	public void SoundsFlipsTheSavedSettingTheListenerAndTheSprite () {
 		Program.Boot ();
 		Do ("click Sounds");
-		Assert.Equal (1, PlayerPrefs.GetInt ("Sound"));
-		Assert.True (AudioListener.pause);
-		Assert.Same (MainMenuManager.Instance.SoundOff, MainMenuManager.Instance.SoundsBtn.image.sprite);
+		SoundIs (true);
 		Do ("click Sounds");
-		Assert.Equal (0, PlayerPrefs.GetInt ("Sound"));
-		Assert.False (AudioListener.pause);
-		Assert.Same (MainMenuManager.Instance.SoundOn, MainMenuManager.Instance.SoundsBtn.image.sprite);
+		SoundIs (false);
 	}
 
 	[Fact]

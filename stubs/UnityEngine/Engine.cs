@@ -37,8 +37,9 @@ namespace UnityEngine {
 			Send (a, b, touching ? "OnTriggerEnter" : "OnTriggerExit");
 		}
 
-		/// <summary>Runs one frame of the given length, scaled by Time.timeScale.</summary>
-		public static void Frame (float seconds) {
+		/// <summary>Runs one frame of the given length, scaled by Time.timeScale; true when a scene
+		/// was loaded at its end.</summary>
+		public static bool Frame (float seconds) {
 			Time.deltaTime = seconds * Time.timeScale;
 			time += Time.deltaTime;
 			Wake ();
@@ -73,7 +74,9 @@ namespace UnityEngine {
 				active = index;
 				scenes [index].build ();
 				Wake ();
+				return true;
 			}
+			return false;
 		}
 
 		internal static void Step (MonoBehaviour owner, IEnumerator routine) {
@@ -96,11 +99,13 @@ namespace UnityEngine {
 		static List<MonoBehaviour> Behaviours () => objects.SelectMany (o => o.components.OfType<MonoBehaviour> ()).ToList ();
 
 		static void Send (GameObject a, GameObject b, string message) {
-			foreach (MonoBehaviour behaviour in a.components.OfType<MonoBehaviour> ().ToList ()) {
-				behaviour.Call (message, b.GetComponent<Collider> ());
-			}
-			foreach (MonoBehaviour behaviour in b.components.OfType<MonoBehaviour> ().ToList ()) {
-				behaviour.Call (message, a.GetComponent<Collider> ());
+			Tell (a, b, message);
+			Tell (b, a, message);
+		}
+
+		static void Tell (GameObject to, GameObject other, string message) {
+			foreach (MonoBehaviour behaviour in to.components.OfType<MonoBehaviour> ().ToList ()) {
+				behaviour.Call (message, other.GetComponent<Collider> ());
 			}
 		}
 

@@ -17,8 +17,9 @@ namespace UnityEngine {
 
 		static Dictionary<string, string> Prefs {
 			get {
-				if (loaded != FileName) {
-					loaded = FileName;
+				string file = FileName;
+				if (loaded != file) {
+					loaded = file;
 					prefs = File.Exists (loaded) ? File.ReadAllLines (loaded).Select (line => line.Split ('=', 2)).ToDictionary (p => p [0], p => p [1])
 						: new Dictionary<string, string> ();
 				}
