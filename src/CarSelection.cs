@@ -35,7 +35,7 @@ public class CarSelection : MonoBehaviour {
 	void Start () {
 		// The vehicle shown first is marked owned, so it never needs buying.
 		PlayerPrefs.SetInt("Car" + selectedCarIndex, 1);
-		TruckMaterial.mainTexture = selectedCarTexture[0];
+		TruckMaterial.mainTexture = selectedCarTexture[selectedCarIndex];
 		// The loop starts at 1 because index 0 is handled by the selectedCarIndex check inside it.
 		// With a single vehicle the loop never runs, and the buttons keep their scene state.
 		for (int i = 1; i < selectableVehicles.Length; i++) {

@@ -144,6 +144,9 @@ public class MenuTests : Play {
 		Assert.Equal ("Truck1(Clone)", cars.NewVehicle.name);
 		Assert.True (cars.UsingBtn.activeSelf);
 		Assert.Equal ("Truck1Texture", cars.TruckMaterial.mainTexture.name);
+		cars.selectedCarIndex = 2;
+		typeof (CarSelection).GetMethod ("Start", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke (cars, null);
+		Assert.Equal ("Truck3Texture", cars.TruckMaterial.mainTexture.name);
 	}
 
 	[Fact]
