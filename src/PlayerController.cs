@@ -18,14 +18,14 @@ public class PlayerController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Only x and z are copied so the markers keep their own height.
-		Vector3 Temp = PlayerMap.position;
-		Temp.x = transform.position.x;
-		Temp.z = transform.position.z;
-		PlayerMap.position = Temp;
-		Vector3 Temp1 = TargetMap.position;
-		Temp1.x = Target.position.x;
-		Temp1.z = Target.position.z;
-		TargetMap.position = Temp1;
+		Vector3 PlayerMapPosition = PlayerMap.position;
+		PlayerMapPosition.x = transform.position.x;
+		PlayerMapPosition.z = transform.position.z;
+		PlayerMap.position = PlayerMapPosition;
+		Vector3 TargetMapPosition = TargetMap.position;
+		TargetMapPosition.x = Target.position.x;
+		TargetMapPosition.z = Target.position.z;
+		TargetMap.position = TargetMapPosition;
 	}
 	void OnTriggerEnter(Collider Other){
 		// Any tag containing "Hit" empties health, which makes GameManager fail the mission.
