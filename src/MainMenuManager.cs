@@ -44,8 +44,7 @@ public class MainMenuManager : MonoBehaviour {
 			AudioListener.pause = true;
 			SoundsBtn.image.sprite = SoundOff;
 		}
-		// A value of -1 stops the screen sleeping while the game runs.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Instance = this;
 		Time.timeScale = 1;
 		if (!GameModesIncluded) {

@@ -24,7 +24,7 @@ public class RotationScript : MonoBehaviour {
 
 	void Update () {
 
-		this.transform.Rotate(new Vector3(0f, 1f, 0f) * Time.deltaTime * 20f);
+		this.transform.Rotate(Vector3.up * Time.deltaTime * 20f);
 
 	}
 
