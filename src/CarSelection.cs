@@ -112,7 +112,7 @@ public class CarSelection : MonoBehaviour {
 			Destroy (NewVehicle);
 		
 			// The new vehicle is placed one unit above CarIns.
-			NewVehicle = Instantiate (selectableVehicles [selectedCarIndex], CarIns.position+ Vector3.up, CarIns.rotation) as GameObject;
+			NewVehicle = Instantiate (selectableVehicles [selectedCarIndex], CarIns.position+ Vector3.up, CarIns.rotation);
 		}
 		for (int i = 1; i < selectableVehicles.Length; i++) {
 			if (selectedCarIndex == 0) {
@@ -164,7 +164,7 @@ public class CarSelection : MonoBehaviour {
 			selectedCarIndex -= 1;
 			TruckMaterial.mainTexture = selectedCarTexture[selectedCarIndex];
 			Destroy (NewVehicle);
-			NewVehicle = Instantiate (selectableVehicles [selectedCarIndex], CarIns.position + Vector3.up, CarIns.rotation) as GameObject;
+			NewVehicle = Instantiate (selectableVehicles [selectedCarIndex], CarIns.position + Vector3.up, CarIns.rotation);
 		}
 		for (int i = 1; i < selectableVehicles.Length; i++) {
 			if (selectedCarIndex == 0) {

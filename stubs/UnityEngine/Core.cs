@@ -15,12 +15,12 @@ namespace UnityEngine {
 
 		public static implicit operator bool (Object o) => o != null && !o.destroyed;
 
-		public static Object Instantiate (Object original, Vector3 position, Quaternion rotation) {
-			GameObject copy = ((GameObject)original).Copy (null);
+		public static T Instantiate<T> (T original, Vector3 position, Quaternion rotation) where T : Object {
+			GameObject copy = (original as GameObject).Copy (null);
 			copy.name = original.name + "(Clone)";
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			return copy;
+			return copy as T;
 		}
 
 		public static void Destroy (Object obj) => Engine.Remove ((GameObject)obj, true);
